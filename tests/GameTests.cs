@@ -131,7 +131,7 @@ public class GameTests {
 		Assert.Equal(0.2f, Colour("Floor").a);
 		Assert.Null(Find("Block00").transform.parent);
 		Assert.NotNull(Find("Block10").transform.parent);
-		Run("P4Ability");
+		Run("", "P4Ability");
 		Assert.Single(GameObject.FindGameObjectsWithTag("ParticleDestroy"));
 		Run("250");
 		Near(0.6f, Colour("Floor").a);
