@@ -12,9 +12,8 @@ public class FloorScript : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		Color curColor = this.renderer.material.color;
 		// Fades back in each frame until alpha reaches 1.
-		if (curColor.a < 1){
+		if (this.renderer.material.color.a < 1){
 			this.renderer.material.color = new Color(this.renderer.material.color.r, this.renderer.material.color.g, this.renderer.material.color.b, this.renderer.material.color.a+transStep * Time.deltaTime);
 		}
 	}

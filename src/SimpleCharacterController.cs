@@ -67,8 +67,7 @@ public class SimpleCharacterController : MonoBehaviour
 		// step; hitting something overhead also ends the rise.
 		if (jumping){
 			this.transform.position += Vector3.up * jumpSpeed * Time.deltaTime;
-			Vector3 cPos = this.transform.position;
-			if (cPos.y >= jumpTarget){
+			if (this.transform.position.y >= jumpTarget){
 				jumping = false;
 			}
 		}
@@ -206,14 +205,12 @@ public class SimpleCharacterController : MonoBehaviour
 		// Contacts are judged by the other object's position: more than 0.45 below clears
 		// jumpLock, more than 0.45 above ends the rise.
 		if (jumpLock && !jumping){
-			Vector3 colPosition = collision.transform.position;
-			if (jumpLock && colPosition.y < this.transform.position.y - 0.45f){
+			if (jumpLock && collision.transform.position.y < this.transform.position.y - 0.45f){
 				jumpLock = false;
 			}
 		}
 		if (jumping){
-			Vector3 colPosition = collision.transform.position;
-			if (colPosition.y > this.transform.position.y + 0.45f){
+			if (collision.transform.position.y > this.transform.position.y + 0.45f){
 				jumping = false;
 			}
 		}
