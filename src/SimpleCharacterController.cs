@@ -28,7 +28,7 @@ public class SimpleCharacterController : MonoBehaviour
 	private float jumpTarget = 0;
 	public Camera camFirstPerson;
 	public Camera camThirdPerson;
-	private Vector3 lookVector;
+	private Vector3 moveTarget;
 	private float rotationY;
 	private float lightOn = 0.0f;
 	public float lightDuration = 3.0f;
@@ -83,13 +83,13 @@ public class SimpleCharacterController : MonoBehaviour
 			// Player 1 moves along world axes. The others move relative to player 1's facing, so
 			// player 1 turning in first person changes their controls.
 			if (playerNumber == 1){
-				lookVector = this.transform.position + new Vector3(InputHorizontal,0,InputVertical) * Time.deltaTime * speed;
+				moveTarget = this.transform.position + new Vector3(InputHorizontal,0,InputVertical) * Time.deltaTime * speed;
 			} else {
-				lookVector = this.transform.position + objP1.transform.forward*InputVertical * Time.deltaTime * speed 
+				moveTarget = this.transform.position + objP1.transform.forward*InputVertical * Time.deltaTime * speed 
 				+ objP1.transform.right*InputHorizontal * Time.deltaTime * speed;
 
 			}
-			this.rigidbody.MovePosition(lookVector);
+			this.rigidbody.MovePosition(moveTarget);
 			
 		}
 		// Look X turns the body and look Y pitches only the camera. Pitch is clamped to
@@ -151,8 +151,8 @@ public class SimpleCharacterController : MonoBehaviour
 					Instantiate (particles, this.transform.position, this.transform.rotation);
 					// Every layer 10 collider within destroyRadius gets DestroyCheck, which
 					// decides whether this player's stage matches.
-					Collider[] w = Physics.OverlapSphere(this.transform.position,destroyRadius,1<<10);
-					foreach (Collider x in w){
+					Collider[] hits = Physics.OverlapSphere(this.transform.position,destroyRadius,1<<10);
+					foreach (Collider x in hits){
 						x.gameObject.SendMessage("DestroyCheck", this);
 					}
 				}
